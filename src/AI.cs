@@ -123,7 +123,7 @@ public class AI : MonoBehaviour {
 				audio.Play();
 				// Update refreshes distance during the delay, so a target that has backed off past
 				// 3 units takes no damage.
-				if (distance < 3f)
+				if (distance < 3f && currenttarget != null)
 				{	
 					currenttarget.SendMessage("ApplyDamage", damage);
 					currenttarget.SendMessage("AttackerTrans",transform);
@@ -166,7 +166,7 @@ public class AI : MonoBehaviour {
 		Collider[] findplace = Physics.OverlapSphere(transform.position,attackradius/FindCoeff,FindTargetOnLayer.value);
 		if (findplace.Length == 0 )
 		{
-			if (FindCoeff > 0)
+			if (FindCoeff > 1)
 				{FindCoeff-=1;
 				findtarget();}
 			else

@@ -131,6 +131,98 @@ public class ScriptTests {
 		Assert.Null(GameObject.FindGameObjectWithTag("fx"));
 	}
 
+	static void RunUntil (System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.02f) Engine.Run(0.02f);
+	}
+
+	static health Target (float x, int layer)
+	{
+		var go = Go("target", x);
+		go.layer = layer;
+		go.AddComponent<Collider>();
+		return go.AddComponent<health>();
+	}
+
+	static AI Fighter (float x, int mask)
+	{
+		var go = Target(x, 0).gameObject;
+		go.AddComponent<NavMeshAgent>();
+		go.AddComponent<Animation>();
+		go.AddComponent<AudioSource>();
+		var ai = go.AddComponent<AI>();
+		ai.FindTargetOnLayer = new LayerMask { value = mask };
+		return ai;
+	}
+
+	static bool Striking (AI ai) { return ai.animation.IsPlaying("Attack") || ai.animation.IsPlaying("Attack2"); }
+
+	[Fact]
+	public void FighterWalksItsRouteThenStrikesTheNearestTargetDown ()
+	{
+		var stats = Stats();
+		foreach (var x in new[] { 10f, 5f }) Go("Waypoint").transform.parent = Go("", x).transform;
+		globalcontroller.agression = 2;
+		var ai = Fighter(0, 1 << 8);
+		ai.isEnemy = true;
+		ai.reloadCooldown = 0.2f;
+		Engine.Run(1);
+		Assert.True(ai.animation.IsPlaying("Run"));
+		Engine.Run(4);
+		Assert.True(ai.animation.IsPlaying("Idle"));
+		Assert.InRange(ai.transform.position.x, 9.9f, 10);
+		Target(12, 9);
+		var near = Target(20, 8);
+		near.hp = 20;
+		near.statsMessage = "enemiesDown";
+		Target(25, 8);
+		Engine.Run(1.1f);
+		Assert.Same(near.transform, ai.currenttarget);
+		RunUntil(() => near.hp < 20, 5);
+		Assert.Equal(10, near.hp);
+		Assert.True(Striking(ai) && ai.audio.isPlaying);
+		Assert.InRange(ai.transform.position.x, 18, 18.1f);
+		Engine.Run(0.4f);
+		Assert.Equal(10, near.hp);
+		RunUntil(() => near == null, 5);
+		Assert.True(near == null);
+		Assert.Equal("1", stats.lbl_EnemiesDown.text);
+	}
+
+	[Fact]
+	public void FighterWithNothingInReachRetriesAfterOneSecond ()
+	{
+		var ai = Fighter(0, 1 << 8);
+		var far = Target(30, 8);
+		Engine.Run(0.1f);
+		far.transform.position = new Vector3(15, 0, 0);
+		Engine.Run(0.5f);
+		Assert.Null(ai.currenttarget);
+		Engine.Run(0.6f);
+		Assert.Same(far.transform, ai.currenttarget);
+	}
+
+	[Fact]
+	public void FallenTargetIsNotStruckAgain ()
+	{
+		var ai = Fighter(0, 1 << 8);
+		var target = Target(1, 8);
+		RunUntil(() => Striking(ai), 5);
+		Object.Destroy(target.gameObject);
+		Engine.Run(1);
+		Assert.Equal(100, target.hp);
+	}
+
+	[Fact]
+	public void StruckFighterTurnsOnItsAttacker ()
+	{
+		var attacker = Fighter(0, 1 << 8);
+		var struck = Fighter(1, 0);
+		struck.gameObject.layer = 8;
+		RunUntil(() => struck.GetComponent<health>().hp < 100, 5);
+		Assert.Same(attacker.transform, struck.currenttarget);
+	}
+
 	[Fact]
 	public void TutorialsShowTheHandAndFreezeTime ()
 	{
