@@ -25,10 +25,10 @@ public class lorascript : MonoBehaviour {
 	}
 	
 	void Update() {
-		// The marker walk only advances while isEndmarker is true.
-		if (isEndmarker)
+		// The marker walk only advances while isEndmarker is false.
+		if (!isEndmarker)
 		{
-			CurrDistance = Vector3.Distance(startMarker.position, endMarker.position);
+			CurrDistance = Vector3.Distance(transform.position, endMarker.position);
 	    	// Distance moved = time * speed.
 	    	float distCovered = (Time.time - startTime) * speed;
 	    	// Fraction of journey completed = current distance divided by total distance.
@@ -36,7 +36,7 @@ public class lorascript : MonoBehaviour {
 
 		    // Set our position as a fraction of the distance between the markers.
 		    transform.position = Vector3.Lerp(startMarker.position, endMarker.position, fracJourney);
-		    if (journeyLength < 1.0f)
+		    if (CurrDistance < 1.0f)
 			{
 				if (!stopper)
 				{
@@ -66,6 +66,7 @@ public class lorascript : MonoBehaviour {
 		endMarker = temp;
 		// Resets startTime and journeyLength so the fraction restarts from 0.
 		Start ();
+		stopper = true;
 		isEndmarker = false;
 
 		yield return new WaitForSeconds (2);

@@ -224,6 +224,34 @@ public class ScriptTests {
 	}
 
 	[Fact]
+	public void LoreIntroWalksThereAndBackThenShowsTheGui ()
+	{
+		var lore = Go().AddComponent<lorascript>();
+		lore.startMarker = Go().transform;
+		lore.endMarker = Go("", 5).transform;
+		foreach (var f in typeof(lorascript).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+			f.SetValue(lore, Go("", 0, false));
+		var attacker = new[] { lore.Attacker, lore.AttackSay, lore.AttackerText };
+		var defender = new[] { lore.Defender, lore.DefendSay, lore.DefenderText };
+		Engine.Run(3.9f);
+		Assert.False(lore.Attacker.activeSelf);
+		Engine.Run(0.3f);
+		Assert.InRange(lore.transform.position.x, 4, 5);
+		Assert.All(attacker, g => Assert.True(g.activeSelf));
+		Engine.Run(5);
+		Assert.All(attacker, g => Assert.False(g.activeSelf));
+		Assert.InRange(lore.transform.position.x, 2, 3);
+		Engine.Run(2);
+		Assert.InRange(lore.transform.position.x, 0, 1);
+		Assert.All(defender, g => Assert.True(g.activeSelf));
+		Engine.Run(3);
+		Assert.All(defender, g => Assert.False(g.activeSelf));
+		Assert.False(lore.AllGUI.activeSelf);
+		Engine.Run(1);
+		Assert.True(lore.AllGUI.activeSelf);
+	}
+
+	[Fact]
 	public void TutorialsShowTheHandAndFreezeTime ()
 	{
 		var first = Go().AddComponent<tutorial01>();
