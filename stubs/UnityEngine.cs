@@ -27,7 +27,7 @@ public static class Engine {
 			Time.deltaTime = 0.02f * Time.timeScale;
 			Time.time += Time.deltaTime;
 			foreach (var go in scene.ToArray())
-				if (go.activeSelf && !go.dead)
+				if (go.inScene)
 					foreach (var c in go.comps.ToArray()) c.Tick();
 			foreach (var go in doomed) { go.dead = true; scene.Remove(go); }
 			doomed.Clear();
@@ -73,6 +73,7 @@ public class GameObject : Object {
 	public string tag = "Untagged";
 	public int layer;
 	public bool activeSelf { get; private set; } = true;
+	internal bool inScene { get { return activeSelf && !dead; } }
 	public Transform transform;
 
 	public GameObject (string name = "GameObject")
@@ -108,7 +109,7 @@ public class GameObject : Object {
 		if (!got) Console.WriteLine("SendMessage " + methodName + " has no receiver!");
 	}
 
-	static IEnumerable<GameObject> Tagged (string tag) { return Engine.scene.Where(g => g.tag == tag && g.activeSelf && !g.dead); }
+	static IEnumerable<GameObject> Tagged (string tag) { return Engine.scene.Where(g => g.tag == tag && g.inScene); }
 	public static GameObject FindGameObjectWithTag (string tag) { return Tagged(tag).FirstOrDefault(); }
 	public static GameObject[] FindGameObjectsWithTag (string tag) { return Tagged(tag).ToArray(); }
 }
@@ -215,7 +216,7 @@ public struct LayerMask {
 public static class Physics {
 	public static Collider[] OverlapSphere (Vector3 position, float radius, int layerMask)
 	{
-		return Engine.scene.Where(g => g.activeSelf && !g.dead && (layerMask >> g.layer & 1) == 1
+		return Engine.scene.Where(g => g.inScene && (layerMask >> g.layer & 1) == 1
 			&& Vector3.Distance(g.transform.position, position) <= radius)
 			.Select(g => g.GetComponent<Collider>()).Where(c => c != null).ToArray();
 	}
