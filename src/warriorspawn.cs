@@ -16,14 +16,14 @@ public class warriorspawn : MonoBehaviour {
 	public GameObject spawnFX;
 	private GameObject citizenHoldPlace;
 	private Vector3 HoldPlace;
-	private TweenColor twenn;
+	private TweenColor tween;
 	private GameObject stats;
 
 	void Start () 
 	{
 		citizenHoldPlace = GameObject.FindGameObjectWithTag("citizenHoldPlace");
 		HoldPlace = citizenHoldPlace.transform.position;
-		twenn = gameObject.GetComponent<TweenColor> ();
+		tween = gameObject.GetComponent<TweenColor> ();
 		stats = GameObject.FindGameObjectWithTag("statistics");
 	}
 	
@@ -66,7 +66,7 @@ public class warriorspawn : MonoBehaviour {
 		// remain.
 		if (currwar == 1)
 		{
-			twenn.PlayForward();
+			tween.PlayForward();
 		}
 		GameObject CitizenSpawn;
 		CitizenSpawn = GameObject.FindGameObjectWithTag("citizenSpawn");
@@ -75,7 +75,7 @@ public class warriorspawn : MonoBehaviour {
 		
 		Quaternion rotation = Quaternion.LookRotation(relativePos);
 		
-		GameObject CitizenClone = Instantiate (Citizen, CitizenSpawn.transform.position, rotation) as GameObject;
+		Instantiate (Citizen, CitizenSpawn.transform.position, rotation);
 	}
 
 	void OnClick () 
@@ -86,7 +86,7 @@ public class warriorspawn : MonoBehaviour {
 			currWarLabel.text = "" + currwar;
 			if (currwar < 1)
 			{
-				twenn.PlayReverse();
+				tween.PlayReverse();
 			}
 			findcitizen = GameObject.FindGameObjectWithTag ("citizen");
 			citizenPos = findcitizen.transform.position;
@@ -94,7 +94,7 @@ public class warriorspawn : MonoBehaviour {
 			// Destroy takes effect at the end of the frame, so the rotation below is still
 			// readable.
 			Destroy(findcitizen);
-			GameObject warriorclone = Instantiate (WarriorType, citizenPos, findcitizen.transform.rotation) as GameObject;
+			Instantiate (WarriorType, citizenPos, findcitizen.transform.rotation);
 			stats.SendMessage("warriorsTrained", 1);
 		}
 	}
