@@ -71,7 +71,7 @@ public class AI : MonoBehaviour {
 		{
 			
 			currentpos = transform.position;
-		    endpoint = new Vector3(currenttarget.position.x,currenttarget.position.y,currenttarget.position.z);
+		    endpoint = currenttarget.position;
 				distance = Vector3.Distance(currentpos, endpoint);
 
 				if (distance > 2.0f)
@@ -139,20 +139,20 @@ public class AI : MonoBehaviour {
 		// Selection sort by distance from the spawn position, so the route starts at the closest
 		// waypoint.
 		for (int a=0 ; a<Waypoints.Length ; a++)
-		   {int bufa = a; //index of the smallest elemnts
-		 	var mindist = Vector3.Distance(Waypoints[bufa].transform.parent.position,transform.position); //minimial distance
+		   {int minindex = a; //index of the smallest elemnts
+		 	var mindist = Vector3.Distance(Waypoints[minindex].transform.parent.position,transform.position); //minimial distance
 			   for (int b=a+1; b<Waypoints.Length ; b++)
 		   		{
-					float bufdist = Vector3.Distance(Waypoints[b].transform.parent.position,transform.position);
-					if (bufdist < mindist)
+					float dist = Vector3.Distance(Waypoints[b].transform.parent.position,transform.position);
+					if (dist < mindist)
 					{
-						bufa = b;
-						mindist = bufdist;
+						minindex = b;
+						mindist = dist;
 					}
 				}
 				GameObject tempWp = Waypoints[a];
-				Waypoints[a]=Waypoints[bufa];
-				Waypoints[bufa]=tempWp;
+				Waypoints[a]=Waypoints[minindex];
+				Waypoints[minindex]=tempWp;
 			}		
 		
 	}
@@ -163,8 +163,8 @@ public class AI : MonoBehaviour {
 		findtargetinvoker = true;
 		// The search radius grows as FindCoeff drops: with attackradius 20 it tries 4, 5, 6.7, 10,
 		// then 20. Once FindCoeff runs out, it resets to 5 and retries after one second.
-		Collider[] findplace = Physics.OverlapSphere(transform.position,attackradius/FindCoeff,FindTargetOnLayer.value);
-		if (findplace.Length == 0 )
+		Collider[] found = Physics.OverlapSphere(transform.position,attackradius/FindCoeff,FindTargetOnLayer.value);
+		if (found.Length == 0 )
 		{
 			if (FindCoeff > 1)
 				{FindCoeff-=1;
@@ -182,7 +182,7 @@ public class AI : MonoBehaviour {
 			Vector3 currentPos = transform.position;
 			float minDist = float.MaxValue;
 			float dist;
-            foreach(Collider col in findplace)
+            foreach(Collider col in found)
             {
                 tr = col.transform;
                 dist = Vector3.Distance(currentPos,tr.position);
