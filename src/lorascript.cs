@@ -16,7 +16,7 @@ public class lorascript : MonoBehaviour {
 	public GameObject DefendSay;
 	public GameObject DefenderText;
 	private float CurrDistance;
-	private bool stopper;
+	private bool attackerSpoke;
 	public GameObject AllGUI;
 
 	void Start() {
@@ -38,7 +38,7 @@ public class lorascript : MonoBehaviour {
 		    transform.position = Vector3.Lerp(startMarker.position, endMarker.position, fracJourney);
 		    if (CurrDistance < 1.0f)
 			{
-				if (!stopper)
+				if (!attackerSpoke)
 				{
 					StartCoroutine ("AttackerSay");
 				}
@@ -66,7 +66,7 @@ public class lorascript : MonoBehaviour {
 		endMarker = temp;
 		// Resets startTime and journeyLength so the fraction restarts from 0.
 		Start ();
-		stopper = true;
+		attackerSpoke = true;
 		isEndmarker = false;
 
 		yield return new WaitForSeconds (2);

@@ -11,10 +11,10 @@ public class tutorial01 : MonoBehaviour {
 		yield return new WaitForSeconds(6);
 		NGUITools.SetActive (Hand, true);
 		Time.timeScale = 0f;		
-		tutorial011 ();
+		startshowhand2 ();
 	}
 
-	void tutorial011 ()
+	void startshowhand2 ()
 	{
 		StartCoroutine ("showhand2");
 	}
